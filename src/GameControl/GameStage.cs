@@ -1,0 +1,12 @@
+namespace GameControl
+{
+    /// <summary>
+    /// Game phases in order around the explosion.
+    /// </summary>
+    enum GameStage
+    {
+        BeforeExplosion,
+        Exploding,
+        AfterExplosion
+    }
+}
