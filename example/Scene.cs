@@ -120,10 +120,9 @@ public class Scene
         ShopPage = Make("Shop page", shop);
         ShopItems = Make("Shop items", ShopPage, 10, -8).transform;
         var item = Make("Shop item", ShopPage);
-        var purchase = Button("Purchase", item);
-        purchase.gameObject.SetActive(false);
         var itemButton = Add<ShopItemButton>(item, "clickable", Button("Select", item), "itemName", Text("Name", item),
-            "itemPrice", Text("Price", item), "purchase", purchase);
+            "itemPrice", Text("Price", item), "purchase", Button("Purchase", item));
+        item.transform.GetChild(3).gameObject.SetActive(false);
         ShopUI = Add<ShopUI>(shop, "toggleShopButton", ShopToggle, "moneyDisplay", moneyDisplay, "gridExpandButton", ExpandGrid,
             "shopItemButtonPrefab", itemButton, "shopListContainer", ShopItems.gameObject, "shopListPage", ShopPage);
 
