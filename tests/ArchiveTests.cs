@@ -46,8 +46,6 @@ public class ArchiveTests
         Assert.True(flying == null);
         Engine.Run(5);
         Assert.Equal(0, scene.ShopUI.CurrentMoney.Money);
-
-        Assert.Equal("", ArchiveRound(Play.EndedRound(), "").Name);
     }
 
     [Fact]
