@@ -35,8 +35,7 @@ namespace UnityEngine
     {
         public int cullingMask = -1;
 
-        public static Camera main => Engine.objects.Where(g => g.activeInHierarchy)
-            .SelectMany(g => g.components).OfType<Camera>().FirstOrDefault(c => c.enabled);
+        public static Camera main => Engine.Live<Camera>().FirstOrDefault(c => c.enabled);
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {

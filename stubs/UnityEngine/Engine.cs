@@ -83,7 +83,7 @@ namespace UnityEngine
             FlushDestroys();
         }
 
-        private static List<T> Live<T>() =>
+        internal static List<T> Live<T>() =>
             objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToList();
 
         private static bool Ready(MonoBehaviour behaviour) =>
