@@ -77,15 +77,18 @@ public class RoundTests
     }
 
     [Fact]
-    public void The_round_never_ends_within_half_a_second_of_the_bang()
+    public void The_round_never_ends_within_half_a_second_of_the_bang_with_or_without_a_charge()
     {
-        var scene = Play.Start();
-        Play.Place(scene, Play.GunpowderEntry, 2, 2);
-        Host.Click(scene.Explode);
-        Engine.Run(0.46f);
-        Assert.False(scene.AfterExplosion.activeSelf);
-        Engine.Run(0.06f);
-        Assert.True(scene.AfterExplosion.activeSelf);
+        foreach (var entry in new[] { Play.GunpowderEntry, Play.StarEntry })
+        {
+            var scene = Play.Start();
+            Play.Place(scene, entry, 2, 2);
+            Host.Click(scene.Explode);
+            Engine.Run(0.46f);
+            Assert.False(scene.AfterExplosion.activeSelf);
+            Engine.Run(0.06f);
+            Assert.True(scene.AfterExplosion.activeSelf);
+        }
     }
 
     [Fact]

@@ -79,7 +79,7 @@ namespace BeforeBigBang
         {
             // Only bodies placed since the last Reset are handed to the simulator.
             ExplosionSimulator.AddBodies(skyBodies);
-            GetComponentInChildren<Gunpowder>().Prime(0);
+            GetComponentInChildren<Gunpowder>()?.Prime(0);
         }
 
         public System.Collections.Generic.List<ParticleMove> Reset(bool isScatter)
