@@ -130,7 +130,7 @@ namespace Archive
                 Transform target = _currentInspectContents!;
                 void onUpdate(ITween<Vector3> t)
                 {
-                    ((Transform)target).transform.localPosition = t.CurrentValue;
+                    target.transform.localPosition = t.CurrentValue;
                 }
 
                 void onUpdateSize(ITween<Vector3> t)
