@@ -62,11 +62,11 @@ namespace BeforeBigBang
 
             var groundPlane = new Plane(Vector3.up, Vector3.zero);
             // Uses the button position as a screen point, as ShopItemButton does.
-            var screenPosition = Camera.main.ScreenPointToRay(button.transform.position);
+            var ray = Camera.main.ScreenPointToRay(button.transform.position);
 
-            if (groundPlane.Raycast(screenPosition, out float distance))
+            if (groundPlane.Raycast(ray, out float distance))
             {
-                var targetPoint = screenPosition.GetPoint(distance);
+                var targetPoint = ray.GetPoint(distance);
 
                 var preview = Instantiate(body, targetPoint, Quaternion.identity);
                 preview.transform.SetParent(button.transform);

@@ -40,13 +40,13 @@ namespace Shop
             var groundPlane = new Plane(Vector3.up, Vector3.zero);
             // Treats the button's transform position as a screen point, which holds for a
             // screen-space overlay canvas.
-            var screenPosition = Camera.main.ScreenPointToRay(transform.position);
+            var ray = Camera.main.ScreenPointToRay(transform.position);
 
             // Does nothing when the ray misses the ground plane, for example when it runs parallel
             // to it.
-            if (groundPlane.Raycast(screenPosition, out float distance))
+            if (groundPlane.Raycast(ray, out float distance))
             {
-                var targetPoint = screenPosition.GetPoint(distance);
+                var targetPoint = ray.GetPoint(distance);
 
                 var preview = Instantiate(skyObj, targetPoint, Quaternion.identity);
                 // Parenting to the button makes the preview move and get destroyed with the
