@@ -93,8 +93,7 @@ namespace BeforeBigBang
             {
                 if (isScatter)
                 {
-                    ParticleMove pm = Instantiate(ScatteredParticles, child.position, Quaternion.identity);
-                    particles.Add(pm);
+                    particles.Add(Instantiate(ScatteredParticles, child.position, Quaternion.identity));
                 }
                 Destroy(child.gameObject);
             }
@@ -106,8 +105,7 @@ namespace BeforeBigBang
             // Scale factor centred on 1.0 with a spread of about 0.1; mass grows with its cube to
             // keep density constant, e.g. 1.1 gives about 1.33 times the mass.
             float scale = GameControl.GameManager.RandomNormal(100, 10) / 100f;
-            Vector3 newScale = body.transform.localScale * scale;
-            body.transform.localScale = newScale;
+            body.transform.localScale *= scale;
             body.mass = Mathf.Pow(scale, 3f) * body.mass;
         }
     }
